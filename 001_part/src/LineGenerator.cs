@@ -110,15 +110,12 @@ public class LineGenerator : MonoBehaviour {
 		
 		// Null or empty vertices yield an empty list, so callers get no geometry.
 		if (vertices == null) return pts;
+		ClearFree();
 		if (vertices.Length == 0) return pts;
 		
 		
 			
 		for (var i = 0; i < vertices.Length; i++) {
-			
-			if (vertices[i] == null) {
-				ClearFree();
-			}
 			
 			if (local) {
 				pts.Add(vertices[i].transform.localPosition);

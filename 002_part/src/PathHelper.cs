@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 internal class PathHelper : MonoBehaviour
 {
+    [MenuItem("Path/Toggle Loop")]
     private static void ToggleLoop()
     {
         if (Selection.activeTransform == null)
@@ -37,6 +38,7 @@ internal class PathHelper : MonoBehaviour
         Debug.Log("ERRORC");
     }
 
+    [MenuItem("Path/New To Right")]
     private static void NewToRight()
     {
         if (Selection.activeTransform == null)
@@ -94,6 +96,7 @@ internal class PathHelper : MonoBehaviour
         lg.vertices = vertexes.ToArray();
     }
 
+    [MenuItem("Path/New To Left")]
     private static void NewToLeft()
     {
         if (Selection.activeTransform == null)
