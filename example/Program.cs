@@ -33,9 +33,10 @@ static class Program {
 		Console.SetOut(log);
 		EditorApplication.ExecuteMenuItem(path);
 		Console.SetOut(console);
+		string said = log.ToString().Trim();
 		LevelVertex point = Selection.activeTransform == null ? null : Selection.activeTransform.GetComponent<LevelVertex>();
 		Console.WriteLine(path + ": points " + level.vertices.Length + ", selected index " + Array.IndexOf(level.vertices, point)
-			+ ", loop " + level.loop + ", log: " + (log.ToString().Trim() == "" ? "(nothing)" : log.ToString().Trim()));
+			+ ", loop " + level.loop + ", log: " + (said == "" ? "(nothing)" : said));
 	}
 
 	static void Main (string[] args) {
@@ -51,9 +52,7 @@ static class Program {
 		float[] outline = { -20, -20, -20, 40, 20, 40, 20, -20 };
 		level.vertices = new LevelVertex[outline.Length / 2];
 		for (int i = 0; i < level.vertices.Length; i++) {
-			level.vertices[i] = new GameObject("point " + i).AddComponent<LevelVertex>();
-			level.vertices[i].transform.position = new Vector3(outline[2*i], outline[2*i+1], 0);
-			level.vertices[i].transform.parent = level.transform;
+			level.vertices[i] = Add<LevelVertex>("point " + i, outline[2*i], outline[2*i+1], 0, level.transform);
 		}
 
 		// The creature: a head and a tail of three pieces, each with a scaled, wobbling child.
@@ -83,7 +82,10 @@ static class Program {
 		Command("Path/Toggle Loop", level.transform);
 		Command("Path/Toggle Loop", level.transform);
 		Command("Path/New To Left", null);
-		scene.AddRange(Array.ConvertAll(level.vertices, v => v.gameObject));
+		// The copies the commands made belong to the scene too.
+		foreach (LevelVertex v in level.vertices) {
+			if (!scene.Contains(v.gameObject)) scene.Add(v.gameObject);
+		}
 
 		level.gameObject.SendMessage("OnDrawGizmos");
 		Console.WriteLine("gizmos: lines " + Gizmos.drawn.FindAll(d => d.StartsWith("Line")).Count + ", rays " + Gizmos.drawn.FindAll(d => d.StartsWith("Ray")).Count
