@@ -18,7 +18,7 @@ internal class PathHelper : MonoBehaviour
         LineGenerator lg = Selection.activeTransform.GetComponent<LineGenerator>();
         if (lg != null)
         {
-            lg.loop = (lg.loop == true ? false : true);
+            lg.loop = !lg.loop;
             return;
         }
 
@@ -31,7 +31,7 @@ internal class PathHelper : MonoBehaviour
         lg = Selection.activeTransform.parent.GetComponent<LineGenerator>();
         if (lg != null)
         {
-            lg.loop = (lg.loop == true ? false : true);
+            lg.loop = !lg.loop;
             return;
         }
 
