@@ -266,14 +266,6 @@ public class LineGenerator : MonoBehaviour {
 		}
 		
 		
-		string str = string.Empty;
-		
-		for (int i = 0; i < tris.Count; i++) {
-			str += tris[i].ToString() + ", ";
-		}
-		
-		
-		
 		Vector3[] points = new Vector3[pts.Count];
 		for (int i = 0; i < pts.Count; i++) {
 			points[i] = pts[i];	
@@ -317,9 +309,9 @@ public class LineGenerator : MonoBehaviour {
 		Vector3 comp1 = b - a;
 		Vector3 comp2 = c - a;
 		
-		float crosssz = Vector3.Cross(comp1, comp2).z;
+		float crossz = Vector3.Cross(comp1, comp2).z;
 		
-		return (crosssz <= 0);
+		return (crossz <= 0);
 		
 	}
 	
@@ -327,10 +319,10 @@ public class LineGenerator : MonoBehaviour {
 	/// <summary>
 	/// Barycentric test; points on an edge count as outside.
 	/// </summary>
-	bool PointInTri(Vector3 trtA, Vector3 trtB, Vector3 trtC, Vector3 P ){
-		Vector3 v0 = trtC - trtA;
-		Vector3 v1 = trtB - trtA;
-		Vector3 v2 = P - trtA;
+	bool PointInTri(Vector3 a, Vector3 b, Vector3 c, Vector3 p ){
+		Vector3 v0 = c - a;
+		Vector3 v1 = b - a;
+		Vector3 v2 = p - a;
 		
 		float dot00 = Vector3.Dot(v0, v0);
 		float dot01 = Vector3.Dot(v0, v1);
