@@ -7,7 +7,7 @@ using Xunit;
 // The stand-in's statics (Time, Input, Gizmos, Selection) are shared by every test.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests {
+public class ScriptTests {
 
 	// Builds an object as a scene holds it: a GameObject at a position, under a parent, with one script.
 	static T Add<T> (float x, float y, float z, Transform parent = null) where T : Component, new() {
@@ -48,7 +48,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J1_BlobMotionTurnsByTheAxisAndMovesAlongItsForward () {
+	public void BlobMotionTurnsByTheAxisAndMovesAlongItsForward () {
 		BlobMotion head = Add<BlobMotion>(0, 0, 0);
 		Input.SetAxis("Horizontal", 1);
 		Frame(0.1f, 0.1f);
@@ -60,7 +60,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J2_CameraChasesXAndZAndKeepsItsHeight () {
+	public void CameraChasesXAndZAndKeepsItsHeight () {
 		CameraFollow cam = Add<CameraFollow>(0, 10, 0);
 		cam.target = new GameObject("target");
 		cam.target.transform.position = new Vector3(10, 0, 20);
@@ -72,7 +72,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J3_TailPieceMovesAndTurnsByDistanceTimesDeltaTimeAtMostAllTheWay () {
+	public void TailPieceMovesAndTurnsByDistanceTimesDeltaTimeAtMostAllTheWay () {
 		FollowPiece piece = Add<FollowPiece>(0, 0, 0);
 		piece.target = new GameObject("target").transform;
 		piece.target.position = new Vector3(0, 0, 10);
@@ -88,7 +88,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J4_PiecesAreNumberedAlongTheChainAndScaledByTheirNumber () {
+	public void PiecesAreNumberedAlongTheChainAndScaledByTheirNumber () {
 		Transform target = new GameObject("head").transform;
 		SegmentNum[] pieces = new SegmentNum[3];
 		for (int i = 0; i < 3; i++) {
@@ -113,7 +113,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J5_WobbleSwingsTheYawAroundItsRestAngles () {
+	public void WobbleSwingsTheYawAroundItsRestAngles () {
 		Wobble w = Add<Wobble>(0, 0, 0);
 		w.phase = 0.5f;
 		w.offset = 5;
@@ -124,7 +124,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J6_PickupsAreDestroyedAndOnlyTheTenthLoadsLevelOne () {
+	public void PickupsAreDestroyedAndOnlyTheTenthLoadsLevelOne () {
 		Collider head = Add<Collider>(0, 0, 0);
 		for (int i = 1; i <= 10; i++) {
 			Assert.Equal(0, Application.loadedLevel);
@@ -136,7 +136,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J7_WallsExtrudeTheOutlineHalvingLongSpansAndTheColliderDoesNot () {
+	public void WallsExtrudeTheOutlineHalvingLongSpansAndTheColliderDoesNot () {
 		LineGenerator lg = Level(false, 0, 0, 0, 25, 5, 25);
 		lg.gameObject.SendMessage("Start");
 		Mesh wall = lg.GetComponent<MeshFilter>().mesh;
@@ -152,7 +152,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J7_LoopClosesTheRingAndSegmentateLeavesEveryOtherSpanOut () {
+	public void LoopClosesTheRingAndSegmentateLeavesEveryOtherSpanOut () {
 		LineGenerator ring = Level(true, 0, 0, 0, 5, 5, 5);
 		ring.gameObject.SendMessage("Start");
 		Assert.Equal(8, ring.GetComponent<MeshFilter>().mesh.vertices.Length);
@@ -167,7 +167,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J7_DeletedPointsAreDroppedAndNoPointsGiveNoWall () {
+	public void DeletedPointsAreDroppedAndNoPointsGiveNoWall () {
 		LineGenerator lg = Level(false, 0, 0, 0, 5, 5, 5, 5, 0);
 		UnityEngine.Object.Destroy(lg.vertices[3].gameObject);
 		lg.gameObject.SendMessage("Start");
@@ -182,14 +182,14 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J8_ForegroundFillsTheClockwiseOutlineByEarClipping () {
+	public void ForegroundFillsTheClockwiseOutlineByEarClipping () {
 		Mesh square = Fill(0, 0, 0, 4, 4, 4, 4, 0);
 		Assert.Equal(4, square.vertices.Length);
 		Assert.Equal(6, square.triangles.Length);
 	}
 
 	[Fact]
-	public void J8_ConcaveOutlineIsCoveredExactlyAndAWrongWayOutlineIsNotFilled () {
+	public void ConcaveOutlineIsCoveredExactlyAndAWrongWayOutlineIsNotFilled () {
 		// A notched triangle of area 10: the first ear holds the notch and is refused.
 		Mesh l = Fill(0, 0, 2, 6, 4, 0, 2, 1);
 		Assert.Equal(6, l.triangles.Length);
@@ -206,7 +206,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J9_EmissionIsPointsTimesDensity () {
+	public void EmissionIsPointsTimesDensity () {
 		LineGenerator lg = Level(true, 0, 0, 0, 25, 5, 25);
 		lg.gameObject.SendMessage("Start");
 		// Nine spans: 0-25 and the closing 25.5 are each halved into four, 5 stays one.
@@ -216,7 +216,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J10_GizmosDrawEachSpanAndPointAndNothingBelowLengthOne () {
+	public void GizmosDrawEachSpanAndPointAndNothingBelowLengthOne () {
 		LineGenerator lg = Level(false, 0, 0, 0, 5, 5, 5, 5, 0);
 		Gizmos.drawn.Clear();
 		lg.gameObject.SendMessage("OnDrawGizmos");
@@ -249,7 +249,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J11_ToggleLoopFlipsThePathOfTheSelectionOrLogsWhyNot () {
+	public void ToggleLoopFlipsThePathOfTheSelectionOrLogsWhyNot () {
 		LineGenerator lg = Level(false, 0, 0, 0, 5);
 		foreach (Transform selected in new[] { lg.transform, lg.transform, lg.vertices[1].transform, lg.vertices[1].transform }) {
 			bool before = lg.loop;
@@ -263,7 +263,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J12_NewPointCopiesTheSelectionBeforeOrAfterItAndSelectsTheCopy () {
+	public void NewPointCopiesTheSelectionBeforeOrAfterItAndSelectsTheCopy () {
 		LineGenerator lg = Level(false, 0, 0, 0, 5, 5, 5);
 		LevelVertex original = lg.vertices[1];
 		Assert.Equal("", Menu("Path/New To Right", original.transform));
